@@ -13,6 +13,7 @@ using LSL_Vector = OpenSim.Region.ScriptEngine.Shared.LSL_Types.Vector3;
 namespace SecondLife
 {
 public partial class XEngineScript : OpenSim.Region.ScriptEngine.XEngine.ScriptBase.XEngineScriptBase {
+private LSL_Vector offset; private LSL_String anim, avatar;
 public XEngineScript(System.Threading.WaitHandle coopSleepHandle) : base(coopSleepHandle)
 {
 offset = new OpenSim.Region.ScriptEngine.Shared.LSL_Types.Vector3((double) (new OpenSim.Region.ScriptEngine.Shared.LSL_Types.LSLFloat(0.000000)), (double) (new OpenSim.Region.ScriptEngine.Shared.LSL_Types.LSLFloat(0.000000)), (double) (new OpenSim.Region.ScriptEngine.Shared.LSL_Types.LSLFloat(1.000000)));
