@@ -17,14 +17,14 @@ namespace OpenSim.Region.ScriptEngine.XEngine.Script
         private const int CHANGED_LINK = 32;
 
         public readonly SceneObject Object = new SceneObject();
-        public readonly List<XEngineScriptBase> Scripts = new List<XEngineScriptBase>();
+        private readonly List<XEngineScriptBase> m_scripts = new List<XEngineScriptBase>();
         private readonly Queue<(XEngineScriptBase script, string name, string detected, object[] args)> m_events =
             new Queue<(XEngineScriptBase, string, string, object[])>();
 
         // Loads the part's assembly from beside the program and runs its script's state_entry.
         public void Add(string part)
         {
-            Scripts.Add(Create(Assembly.Load(part).GetType("SecondLife.XEngineScript", true), part));
+            m_scripts.Add(Create(Assembly.Load(part).GetType("SecondLife.XEngineScript", true), part));
             Run();
         }
 
@@ -41,7 +41,7 @@ namespace OpenSim.Region.ScriptEngine.XEngine.Script
         internal void Reset(XEngineScriptBase script)
         {
             ((EventWaitHandle)script.m_coopSleepHandle).Set();
-            Scripts[Scripts.IndexOf(script)] = Create(script.GetType(), script.m_name);
+            m_scripts[m_scripts.IndexOf(script)] = Create(script.GetType(), script.m_name);
             Object.Print(script.m_name + " reset");
         }
 
@@ -53,7 +53,7 @@ namespace OpenSim.Region.ScriptEngine.XEngine.Script
         // Delivers an event to every script in the object; detected is the key llDetectedKey(0) gives.
         public void Post(string name, string detected, params object[] args)
         {
-            foreach (XEngineScriptBase script in Scripts)
+            foreach (XEngineScriptBase script in m_scripts)
                 Queue(script, name, detected, args);
             Run();
         }
@@ -66,7 +66,7 @@ namespace OpenSim.Region.ScriptEngine.XEngine.Script
         // The avatar chats: a listen event for each listener whose filter matches. Its key serves as its name.
         public void Chat(int channel, string avatar, string text)
         {
-            foreach (XEngineScriptBase script in Scripts)
+            foreach (XEngineScriptBase script in m_scripts)
                 foreach (var listener in script.m_listeners.Values)
                     if (listener.channel == channel && Matches(listener.name, avatar) && Matches(listener.key, avatar) && Matches(listener.message, text))
                         Queue(script, "listen", null, new LSLInteger(channel), new LSLString(avatar), new LSLString(avatar), new LSLString(text));
@@ -100,7 +100,7 @@ namespace OpenSim.Region.ScriptEngine.XEngine.Script
         // The interval set by llSetTimerEvent passes: a timer event for each script whose timer is set.
         public void Timer()
         {
-            foreach (XEngineScriptBase script in Scripts)
+            foreach (XEngineScriptBase script in m_scripts)
                 if (script.m_timer > 0)
                     Queue(script, "timer", null);
             Run();
