@@ -44,7 +44,7 @@ namespace SecondLife
             this.llListenRemove((int)this.menu_handler);
             this.toucher = "00000000-0000-0000-0000-000000000000";
         }
-        public void default_event_listen(OpenSim.Region.ScriptEngine.Shared.LSL_Types.LSLInteger channel, OpenSim.Region.ScriptEngine.Shared.LSL_Types.LSLString name, OpenSim.Region.ScriptEngine.Shared.LSL_Types.LSLString @is, OpenSim.Region.ScriptEngine.Shared.LSL_Types.LSLString message)
+        public void default_event_listen(OpenSim.Region.ScriptEngine.Shared.LSL_Types.LSLInteger channel, OpenSim.Region.ScriptEngine.Shared.LSL_Types.LSLString name, OpenSim.Region.ScriptEngine.Shared.LSL_Types.LSLString id, OpenSim.Region.ScriptEngine.Shared.LSL_Types.LSLString message)
         {
             this.opensim_reserved_CheckForCoopTermination();
             if (channel == this.menu_channel)
@@ -77,18 +77,18 @@ namespace SecondLife
                 }
                 else
                 {
-                    OpenSim.Region.ScriptEngine.Shared.LSL_Types.LSLInteger @number;
-                    if ((@number = this.llListFindList(this.sub_menu, new OpenSim.Region.ScriptEngine.Shared.LSL_Types.list(new object[] { message }))) != -new OpenSim.Region.ScriptEngine.Shared.LSL_Types.LSLInteger(1))
+                    OpenSim.Region.ScriptEngine.Shared.LSL_Types.LSLInteger number;
+                    if ((number = this.llListFindList(this.sub_menu, new OpenSim.Region.ScriptEngine.Shared.LSL_Types.list(new object[] { message }))) != -new OpenSim.Region.ScriptEngine.Shared.LSL_Types.LSLInteger(1))
                     {
-                        OpenSim.Region.ScriptEngine.Shared.LSL_Types.Vector3 @color = this.llList2Vector(this.sub_menu, (int)(@number + (int)new OpenSim.Region.ScriptEngine.Shared.LSL_Types.LSLInteger(1)));
+                        OpenSim.Region.ScriptEngine.Shared.LSL_Types.Vector3 color = this.llList2Vector(this.sub_menu, (int)(number + (int)new OpenSim.Region.ScriptEngine.Shared.LSL_Types.LSLInteger(1)));
                         if (this.ChangeAllPrims == OpenSim.Region.ScriptEngine.Shared.ScriptBase.ScriptBaseClass.TRUE)
                         {
-                            this.llSetLinkColor((int)new OpenSim.Region.ScriptEngine.Shared.LSL_Types.LSLInteger(1), @color, -1);
-                            this.llSetLinkColor((int)new OpenSim.Region.ScriptEngine.Shared.LSL_Types.LSLInteger(5), @color, -1);
-                            this.llSetLinkColor((int)new OpenSim.Region.ScriptEngine.Shared.LSL_Types.LSLInteger(6), @color, -1);
+                            this.llSetLinkColor((int)new OpenSim.Region.ScriptEngine.Shared.LSL_Types.LSLInteger(1), color, -1);
+                            this.llSetLinkColor((int)new OpenSim.Region.ScriptEngine.Shared.LSL_Types.LSLInteger(5), color, -1);
+                            this.llSetLinkColor((int)new OpenSim.Region.ScriptEngine.Shared.LSL_Types.LSLInteger(6), color, -1);
                         }
                         else
-                            this.llSetColor(@color, -1);
+                            this.llSetColor(color, -1);
                     }
                 }
             }
